@@ -1,0 +1,8 @@
+namespace ElnoBex.Keyboards
+{
+    /// <summary>
+    /// Parameterless notification raised on a key grid press.
+    /// </summary>
+    public delegate void KeyGridKeyPress();
+
+}
