@@ -8,6 +8,7 @@ namespace ElnoBex.Serial
         ERROR			= (1 << 0),
 	    STOPPED			= (1 << 1),
 	    DOOR_OPEN		= (1 << 2),
-	    PREHEAT	        = (1 << 3)
+	    PREHEAT	        = (1 << 3),
+	    CYCLE_IS_RUNNING	= (1 << 4)
     }
 }

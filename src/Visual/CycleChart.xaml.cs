@@ -6,7 +6,6 @@ namespace ElnoBex.Visual
     using System.Windows.Data;
     using System.Windows.Input;
     using LiveCharts;
-    using LiveCharts.Configurations;
     using LiveCharts.Defaults;
     using LiveCharts.Geared;
     using LiveCharts.Wpf;
