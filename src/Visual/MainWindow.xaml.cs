@@ -403,6 +403,7 @@ namespace ElnoBex.Visual
                 newCycle.ValidLoadedData();
                 SetCycle(newCycle);
                 newCycle.UpdateVisual();
+                IsCycleOpen = true;
             }
             catch (System.Exception ex)
             {
@@ -412,10 +413,6 @@ namespace ElnoBex.Visual
                 }
                 Visual.Dialog.MessageDialog.ShowError(ex.ToString());
             }
-
-            // This runs after the catch as well, so IsCycleOpen ends up true even when loading
-            // fails.
-            IsCycleOpen = true;
         }
 
         //
