@@ -77,7 +77,7 @@ namespace ElnoBex.Visual
             BindingOperations.SetBinding(
                 this.chartAxisTime,
                 Axis.MaxValueProperty,
-                new Binding("MaxTime") { Source = worker.MaxTime }
+                new Binding("MaxTime") { Source = worker }
             );
             // The button stays hidden until the next mouse interaction.
             this.zoombutton.Visibility = Visibility.Collapsed;
