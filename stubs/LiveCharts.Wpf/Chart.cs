@@ -230,7 +230,7 @@ namespace LiveCharts.Wpf.Charts.Base
                 List<ObservablePoint> points = series.Points();
                 if (points == null)
                 {
-                    Redraw();
+                    Dispatcher.BeginInvoke(new Action(InvalidateVisual));
                     return;
                 }
                 lines.Add(new KeyValuePair<LineSeries, List<ObservablePoint>>(series, points));

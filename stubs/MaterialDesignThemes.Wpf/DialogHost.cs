@@ -55,6 +55,7 @@ namespace MaterialDesignThemes.Wpf
             _result = new TaskCompletionSource<object>();
             _dialog.Content = content;
             IsOpen = true;
+            CommandManager.InvalidateRequerySuggested();
             return _result.Task;
         }
 
