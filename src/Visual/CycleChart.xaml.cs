@@ -71,14 +71,16 @@ namespace ElnoBex.Visual
             // beginning of the cycle.
             this.chartAxisTime.MinValue = 0; 
    
-            // Zooming or panning writes MaxValue directly, which replaces the XAML binding to
-            // MaxTime, so the binding is set again here to make the axis follow the worker's
-            // MaxTime.
+            // Zooming or panning writes MinValue and MaxValue directly, which replaces the XAML
+            // bindings, so they are set again here without a Source, to follow the MaxTime,
+            // MinTemp and MaxTemp of the cycle that the DataContext holds now.
             BindingOperations.SetBinding(
                 this.chartAxisTime,
                 Axis.MaxValueProperty,
-                new Binding("MaxTime") { Source = worker }
+                new Binding("MaxTime")
             );
+            BindingOperations.SetBinding(this.chartAxisTemp, Axis.MinValueProperty, new Binding("MinTemp"));
+            BindingOperations.SetBinding(this.chartAxisTemp, Axis.MaxValueProperty, new Binding("MaxTemp"));
             // The button stays hidden until the next mouse interaction.
             this.zoombutton.Visibility = Visibility.Collapsed;
         }

@@ -407,10 +407,7 @@ namespace ElnoBex.Visual
             }
             catch (System.Exception ex)
             {
-                if (oldCycle != null)
-                {
-                    IsCycleOpen = false;
-                }
+                IsCycleOpen = GetCycle() != null;
                 Visual.Dialog.MessageDialog.ShowError(ex.ToString());
             }
         }

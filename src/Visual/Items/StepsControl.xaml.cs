@@ -62,7 +62,7 @@ namespace ElnoBex.Visual.Items
         #region Mouse
         private void _StepMouseDown(StepControl palierControl, MouseButtonEventArgs e)
         {
-            _mousePosition = e.GetPosition(this);
+            _mousePosition = e.GetPosition(container);
             _selected = palierControl;
 
             // The pressed row is lifted and centred on the pointer at once, before any move.
@@ -72,7 +72,7 @@ namespace ElnoBex.Visual.Items
 
         private void _StepTouchDown(StepControl palierControl, TouchEventArgs e)
         {
-            _touchPosition = e.GetTouchPoint(this);
+            _touchPosition = e.GetTouchPoint(container);
             _selected = palierControl;
 
             _selected?.SetSelected();
@@ -85,9 +85,9 @@ namespace ElnoBex.Visual.Items
                 return;
 
             if (_mousePosition == null)
-                _mousePosition = e.GetPosition(this);
+                _mousePosition = e.GetPosition(container);
 
-            Point mousePoint = e.GetPosition(this);
+            Point mousePoint = e.GetPosition(container);
 
             _selected?.SetOffsetY(mousePoint.Y);
 
@@ -118,9 +118,9 @@ namespace ElnoBex.Visual.Items
                 return;
 
             if (_touchPosition == null)
-                _touchPosition = e.GetTouchPoint(this);
+                _touchPosition = e.GetTouchPoint(container);
 
-            Point touchpoint = e.GetTouchPoint(this).Position;
+            Point touchpoint = e.GetTouchPoint(container).Position;
 
             _selected?.SetOffsetY(touchpoint.Y);
 
