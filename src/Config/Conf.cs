@@ -1044,13 +1044,10 @@ namespace ElnoBex.Config
                                     // separator accepted in the file follows the machine's
                                     // regional settings. The number is taken as degrees Celsius,
                                     // which is how CurrentTemp later reads every entry of _alloy.
-                                    if (!string.IsNullOrEmpty(alloytxt) && double.TryParse(tmp[1], out double temp))
+                                    // A name already present, built in or from an earlier line,
+                                    // is skipped, and the lines after it are still read.
+                                    if (!string.IsNullOrEmpty(alloytxt) && !_alloy.ContainsKey(alloytxt) && double.TryParse(tmp[1], out double temp))
                                     {
-                                        // Dictionary.Add throws on a name already present, whether
-                                        // it is a built-in alloy or an earlier line of the file.
-                                        // The catch below sits outside the loop, so that exception
-                                        // ends reading and the lines after it are not loaded.
-                                        // Alloys added before the throw stay in the list.
                                         _alloy.Add(alloytxt, temp);
                                     }
                                 }
@@ -1417,9 +1414,9 @@ namespace ElnoBex.Config
         public static string Lang_Menu_View_FullScreen { get => _lang[GetValue("lang")]["Lang_Menu_View_FullScreen"]; }
         public static string Lang_Menu_View_Languages { get => _lang[GetValue("lang")]["Lang_Menu_View_Languages"]; }
         public static string Lang_Menu_View_Temperature { get => _lang[GetValue("lang")]["Lang_Menu_View_Temperature"]; }
-        public static string Lang_Menu_View_Temperature_Celsius { get => _lang[GetValue("lang")]["Lang_Menu_View_Temperature_Celsius"]; }
-        public static string Lang_Menu_View_Temperature_Fahrenheit { get => _lang[GetValue("lang")]["Lang_Menu_View_Temperature_Fahrenheit"]; }
-        public static string Lang_Menu_View_Temperature_Kelvin { get => _lang[GetValue("lang")]["Lang_Menu_View_Temperature_Kelvin"]; }
+        public static string Lang_Menu_View_Temperature_Celsius { get => Lang_Generic_Celsius; }
+        public static string Lang_Menu_View_Temperature_Fahrenheit { get => Lang_Generic_Fahrenheit; }
+        public static string Lang_Menu_View_Temperature_Kelvin { get => Lang_Generic_Kelvin; }
 
         public static string Lang_Menu_Tools { get => _lang[GetValue("lang")]["Lang_Menu_Tools"]; }
         public static string Lang_Menu_Tools_DetectHardware { get => _lang[GetValue("lang")]["Lang_Menu_Tools_DetectHardware"]; }

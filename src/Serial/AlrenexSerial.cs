@@ -106,7 +106,17 @@ namespace ElnoBex.Serial
 				_thread.Start();
 			}
 
-			_serial.Open();
+			// A missing or busy port counts as a failed open, so TryOpen returns false for it.
+			try {
+				_serial.Open();
+			} catch ( Exception e ) {
+				if ( Conf.SerialDebug ) {
+					Conf.SerialDebugAppendLine("{0}", e);
+				}
+
+				Close();
+				return false;
+			}
 
 			Model = GetModelVersion();
 
@@ -470,8 +480,7 @@ namespace ElnoBex.Serial
 		{
 			byte[] ba = _Send(ALRENEX_FUNCTION.FT_L_TIME_VAL, false, false, new[] { Convert.ToByte(sonde) });
 
-			// An empty reply has even length, so it decodes to 0 seconds instead of null.
-			if ( ba == null ) return null;
+			if ( ba == null || ba.Length == 0 ) return null;
 
 			return _BytesToSec(ba);
 		}
@@ -509,8 +518,9 @@ namespace ElnoBex.Serial
 
 		/// <summary>
 		/// Sends one frame: start byte, function, payload length (0 if none), payload, checksum.
-		/// Returns null on a write or read failure or timeout. Otherwise it returns the ACK byte,
-		/// or the reply payload, which is empty if the reply did not start with _STX_RECV.
+		/// Returns null on a write or read failure or timeout, or on a framed reply whose checksum
+		/// does not match. Otherwise it returns the ACK byte, or the reply payload, which is empty
+		/// if the reply did not start with _STX_RECV.
 		/// </summary>
 		private byte[] _Send(ALRENEX_FUNCTION function, bool send_ack = false, bool recv_ack = false, byte[] parameters = null)
 		{
@@ -559,6 +569,8 @@ namespace ElnoBex.Serial
 
 					Conf.SerialDebugAppendLine("{0}", str);
 				}
+				// Bytes left from an earlier reply are dropped, so they are not read as this one's.
+				_serial.DiscardInBuffer();
 				_serial.Write(list.ToArray(), 0, list.Count());
 			} catch ( TimeoutException ) {
 				return null;
@@ -635,6 +647,8 @@ namespace ElnoBex.Serial
 
 			// Gives the device time to settle before the next exchange.
 			Thread.Sleep(Conf.SerialLatency);
+
+			if ( recv_ack == false && s == _STX_RECV && _IsValid(function, recv_ack, list, cs) == false ) return null;
 
 			return list.ToArray();
 		}
@@ -774,7 +788,7 @@ namespace ElnoBex.Serial
 				// An odd length returns -1, not null.
 				if ( value == null || value.Length % 2 != 0 ) return -1;
 
-				var rev = new[] { 1, 60, 24, 7 };
+				var rev = new[] { 1, 60, 3600, 86400 };
 
 				ret = 0;
 				// Reads two-digit ASCII pairs from the right, weighting the first pair by 1 and

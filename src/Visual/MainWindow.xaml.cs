@@ -552,6 +552,7 @@ namespace ElnoBex.Visual
                     var probe_internal = _serial.GetInternalProbeAdjust();
                     if (probe_internal == null)
                     {
+                        _serial.Close();
                         Visual.Dialog.MessageDialog.ShowError(Conf.Lang_Error_StatusInfo);
                         return;
                     }
@@ -559,6 +560,7 @@ namespace ElnoBex.Visual
                     var probe_external = _serial.GetExternalProbeAdjust();
                     if (probe_external == null)
                     {
+                        _serial.Close();
                         Visual.Dialog.MessageDialog.ShowError(Conf.Lang_Error_StatusInfo);
                         return;
                     }
@@ -592,7 +594,7 @@ namespace ElnoBex.Visual
                     if (_serial != null)
                     {
                         // The port opened above is closed after the dialog whether or not the user
-                        // confirmed; the early error returns skip this close.
+                        // confirmed; the early error returns close it themselves.
                         _serial.Close();
                     }
                 });

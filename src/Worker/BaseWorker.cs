@@ -83,7 +83,9 @@ namespace ElnoBex.Worker
 				this.input = new Input(obj);
 			}
 
-			source = new CancellationTokenSource();
+			// The task reads this run's own source and input, so a later Start cannot swap them.
+			var run_source = source = new CancellationTokenSource();
+			var run_input = input;
 
 			this.IsRunning = true;
 
@@ -91,22 +93,27 @@ namespace ElnoBex.Worker
 				// Exceptions from Exec are turned into an Output, so the switch below always
 				// receives a status.
 				try {
-					return Exec(source.Token, input);
+					return Exec(run_source.Token, run_input);
 				} catch ( OperationCanceledException e ) {
 					return new Output(Output.Stats.CANCEL, e.ToString());
 				} catch ( Exception e ) {
 					return new Output(Output.Stats.ERROR, e.ToString());
 				}
-			}, source.Token, this.option, TaskScheduler.Default);
-			await task;
-			var ret = task.Result;
+			}, run_source.Token, this.option, TaskScheduler.Default);
+			Output ret;
+			// A Stop before the task begins cancels it unstarted, and the await then throws.
+			try {
+				ret = await task;
+			} catch ( OperationCanceledException e ) {
+				ret = new Output(Output.Stats.CANCEL, e.ToString());
+			}
 
 			IsRunning = false;
 
 			switch ( ret.GetStatus() ) {
 			case Output.Stats.SUCCESS: successEvent?.Invoke(ret.GetObj()); break;
-			// Error outputs must carry a string, because the payload is cast to string here.
-			case Output.Stats.ERROR:   errorEvent?.Invoke((string) ret.GetObj()); break;
+			// An error payload that is not a string is passed on as its text.
+			case Output.Stats.ERROR:   errorEvent?.Invoke(ret.GetObj()?.ToString()); break;
 			case Output.Stats.CANCEL:  cancelledEvent?.Invoke(); break;
 			}
 		}

@@ -1277,9 +1277,8 @@ namespace ElnoBex.Worker.Cycle
 
                     watch.Start();
 
-                    // This exit uses ErrorString directly, so the port is not closed here.
                     if (!_serial.StartExecution().HasValue)
-                        return ErrorString(Conf.Lang_Error_CycleStart, "");
+                        return StepError(Conf.Lang_Error_CycleStart);
                   
                     while (!token.IsCancellationRequested && _recordCycle && (Duration < MaxTime))
                     {
