@@ -80,7 +80,7 @@ namespace ElnoBex.Config
                 "Francais",
                 new Dictionary<string, string>()
                 {
-                    { "Lang_Error_Diconnected" , "Four non connecter" },
+                    { "Lang_Error_Disconnected" , "Four non connecter" },
                     { "Lang_Error_Probes" , "Impossible de lire les sondes" },
                     { "Lang_Error_Probes_Reference" , "La sonde de référence sélectionnée n'est pas connectée" },
                     { "Lang_Error_Probes_Reference_NotSupported" , "La sonde de référence sélectionnée n'est pas pris en charge par le four" },
@@ -187,7 +187,7 @@ namespace ElnoBex.Config
                 "English",
                 new Dictionary<string, string>()
                 {
-                    { "Lang_Error_Diconnected",  "Oven not connect" },
+                    { "Lang_Error_Disconnected",  "Oven not connect" },
                     { "Lang_Error_Probes",  "Could not read probes" },
                     { "Lang_Error_Probes_Reference",  "The selected reference probe is not connected" },
                     { "Lang_Error_Probes_Reference_NotSupported",  "The selected reference probe is not supported by the oven" },
@@ -293,7 +293,7 @@ namespace ElnoBex.Config
                 "Deutsch",
                 new Dictionary<string, string>()
                 {
-                    { "Lang_Error_Diconnected",  "Ofen nicht verbinden" },
+                    { "Lang_Error_Disconnected",  "Ofen nicht verbinden" },
                     { "Lang_Error_Probes",  "Sonden konnten nicht gelesen werden" },
                     { "Lang_Error_Probes_Reference",  "Die ausgewählte Referenzsonde ist nicht angeschlossen" },
                     { "Lang_Error_Probes_Reference_NotSupported",  "Die ausgewählte Referenzsonde wird vom Ofen nicht unterstützt"},
@@ -399,7 +399,7 @@ namespace ElnoBex.Config
                 "Español",
                 new Dictionary<string, string>()
                 {
-                    { "Lang_Error_Diconnected", "Horno no conectado" },
+                    { "Lang_Error_Disconnected", "Horno no conectado" },
                     { "Lang_Error_Probes", "No se pudieron leer las sondas" },
                     { "Lang_Error_Probes_Reference", "La sonda de referencia seleccionada no está conectada" },
                     { "Lang_Error_Probes_Reference_NotSupported", "La sonda de referencia seleccionada no es compatible con el horno." },
@@ -506,7 +506,7 @@ namespace ElnoBex.Config
                 "Nederlands",
                 new Dictionary<string, string>()
                 {
-                    { "Lang_Error_Diconnected", "Oven niet aangesloten" },
+                    { "Lang_Error_Disconnected", "Oven niet aangesloten" },
                     { "Lang_Error_Probes", "Kon sondes niet lezen" },
                     { "Lang_Error_Probes_Reference", "De geselecteerde referentiesonde is niet aangesloten" },
                     { "Lang_Error_Probes_Reference_NotSupported", "De geselecteerde referentiesonde wordt niet ondersteund door de oven" },
@@ -612,7 +612,7 @@ namespace ElnoBex.Config
                 "Svenska",
                 new Dictionary<string, string>()
                 {
-                    { "Lang_Error_Diconnected", "Ugn inte anslut" },
+                    { "Lang_Error_Disconnected", "Ugn inte anslut" },
                     { "Lang_Error_Probes", "Kunde inte läsa sonder" },
                     { "Lang_Error_Probes_Reference", "Den valda referenssonden är inte ansluten" },
                     { "Lang_Error_Probes_Reference_NotSupported", "Den valda referenssonden stöds inte av ugnen" },
@@ -718,7 +718,7 @@ namespace ElnoBex.Config
                 "Český",
                 new Dictionary<string, string>()
                 {
-                    { "Lang_Error_Diconnected", "Trouba není připojena" },
+                    { "Lang_Error_Disconnected", "Trouba není připojena" },
                     { "Lang_Error_Probes", "Nelze číst sondy" },
                     { "Lang_Error_Probes_Reference", "Vybraná referenční sonda není připojena" },
                     { "Lang_Error_Probes_Reference_NotSupported", "Vybraná referenční sonda není troubou podporována" },
@@ -824,7 +824,7 @@ namespace ElnoBex.Config
                 "Pусский",
                 new Dictionary<string, string>()
                 {
-                    { "Lang_Error_Diconnected", "Печь не подключается" },
+                    { "Lang_Error_Disconnected", "Печь не подключается" },
                     { "Lang_Error_Probes", "Не удалось прочитать зонды" },
                     { "Lang_Error_Probes_Reference", "Выбранный эталонный датчик не подключен" },
                     { "Lang_Error_Probes_Reference_NotSupported", "Выбранный эталонный датчик не поддерживается печью" },
@@ -934,7 +934,7 @@ namespace ElnoBex.Config
         /// </summary>
         private static Dictionary<string, double> _alloy;
         /// <summary>
-        /// Probe indexes 0 to 3 have fixed colours. GetProbleColor returns white for any other
+        /// Probe indexes 0 to 3 have fixed colours. GetProbeColor returns white for any other
         /// index.
         /// </summary>
         private static Dictionary<int, SolidColorBrush> _probe_color;
@@ -1350,7 +1350,7 @@ namespace ElnoBex.Config
         /// new language once SetLanguages raises the change notice. The property name matches its
         /// dictionary key, which SetLanguages relies on.
         /// </summary>
-        public static string Lang_Error_Diconnected { get => _lang[GetValue("lang")]["Lang_Error_Diconnected"]; }
+        public static string Lang_Error_Disconnected { get => _lang[GetValue("lang")]["Lang_Error_Disconnected"]; }
         public static string Lang_Error_Probes { get => _lang[GetValue("lang")]["Lang_Error_Probes"]; }
         public static string Lang_Error_Probes_Reference { get => _lang[GetValue("lang")]["Lang_Error_Probes_Reference"]; }
         public static string Lang_Error_Probes_Reference_NotSupported { get => _lang[GetValue("lang")]["Lang_Error_Probes_Reference_NotSupported"]; }
@@ -1692,7 +1692,7 @@ namespace ElnoBex.Config
         /// </summary>
         /// <param name="probe"></param>
         /// <returns></returns>
-        public static SolidColorBrush GetProbleColor(int probe)
+        public static SolidColorBrush GetProbeColor(int probe)
         {
             // Probe indexes outside 0 to 3 get a new white brush on each call, not a shared one.
             if (!_probe_color.ContainsKey(probe))

@@ -102,21 +102,21 @@ namespace ElnoBex.Keyboards
             noDeleteButtons.Add(AddKeyBlockMaj(SIClass.VirtualKeys.Space,   "______", "", 3, 1, 2, 6));
 
             Border button123 = NewButton("?123", "", 3, 1, 0, 2);
-            Border buttonShift1 = NewButton("⇧", "", 2, 1, 0, 1);
-            noDeleteButtons.Add(buttonShift1);
+            Border buttonShift = NewButton("⇧", "", 2, 1, 0, 1);
+            noDeleteButtons.Add(buttonShift);
             noDeleteButtons.Add(button123);
 
             // Shift and ?123 keep their on/off state only in their Background. The check compares
             // references, so both toggles must be set from these exact brush fields; a new brush
             // with the same colour would read as "off".
-            buttonShift1.PreviewMouseDown += (sender, e) =>
+            buttonShift.PreviewMouseDown += (sender, e) =>
             {
                 // Shift is on, so turn it off and show the unshifted form of whichever mode ?123
                 // selects.
-                if (buttonShift1.Background == brushMouseDownBackground)
+                if (buttonShift.Background == brushMouseDownBackground)
                 {
-                    buttonShift1.Background = brushMouseUpBackground;
-                    ((Label)buttonShift1.Child).Foreground = brushForegroundUp;
+                    buttonShift.Background = brushMouseUpBackground;
+                    ((Label)buttonShift.Child).Foreground = brushForegroundUp;
                     if (button123.Background == brushMouseDownBackground)
                         SwitchTo123();
                     else
@@ -124,8 +124,8 @@ namespace ElnoBex.Keyboards
                 }
                 else
                 {
-                    buttonShift1.Background = brushMouseDownBackground;
-                    ((Label)buttonShift1.Child).Foreground = brushForegroundDown;
+                    buttonShift.Background = brushMouseDownBackground;
+                    ((Label)buttonShift.Child).Foreground = brushForegroundDown;
                     if (button123.Background == brushMouseDownBackground)
                         SwitchTo123Shift();
                     else
@@ -141,7 +141,7 @@ namespace ElnoBex.Keyboards
                 {
                     button123.Background = brushMouseUpBackground;
                     ((Label)button123.Child).Foreground = brushForegroundUp;
-                    if (buttonShift1.Background == brushMouseDownBackground)
+                    if (buttonShift.Background == brushMouseDownBackground)
                         SwitchToABCShift();
                     else
                         SwitchToABC();
@@ -150,7 +150,7 @@ namespace ElnoBex.Keyboards
                 {
                     button123.Background = brushMouseDownBackground;
                     ((Label)button123.Child).Foreground = brushForegroundDown;
-                    if (buttonShift1.Background == brushMouseDownBackground)
+                    if (buttonShift.Background == brushMouseDownBackground)
                         SwitchTo123Shift();
                     else
                         SwitchTo123();

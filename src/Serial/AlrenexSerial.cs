@@ -255,7 +255,7 @@ namespace ElnoBex.Serial
 			return ba[0] == (byte) ALRENEX_ACK.ACK;
 		}
 
-		public int? GetReferalProbe()
+		public int? GetReferenceProbe()
 		{
 			byte[] ba = _Send(ALRENEX_FUNCTION.FT_GET_SONDEPRIM_VAL);
 
@@ -263,7 +263,7 @@ namespace ElnoBex.Serial
 
 			return _BytesStrToInt(ba);
 		}
-		public bool? SetReferalProbe(int probe)
+		public bool? SetReferenceProbe(int probe)
 		{
 			// The probe number is sent as a single ASCII digit.
 			byte[] ba = _Send(ALRENEX_FUNCTION.FT_SET_SONDEPRIM_VAL, false, true, _IntToBytesStr(probe, 1));

@@ -525,7 +525,7 @@ namespace ElnoBex.Visual
 
                     if (_serial == null)
                     {
-                        Visual.Dialog.MessageDialog.ShowError(Conf.Lang_Error_Diconnected);
+                        Visual.Dialog.MessageDialog.ShowError(Conf.Lang_Error_Disconnected);
                         return;
                     }
 
@@ -542,7 +542,7 @@ namespace ElnoBex.Visual
                     {
                         if (!_serial.Open())
                         {
-                            Visual.Dialog.MessageDialog.ShowError(Conf.Lang_Error_Diconnected);
+                            Visual.Dialog.MessageDialog.ShowError(Conf.Lang_Error_Disconnected);
                             return;
                         }
                     }

@@ -446,7 +446,7 @@ namespace ElnoBex.Worker.Cycle
 
         internal void DrawChartStep(object sender = null, PropertyChangedEventArgs e = null)
         {
-            var array = Sondes.Where(s => 
+            var enabledSondes = Sondes.Where(s => 
                                     s.Enable
                                     ).ToArray();
             AlloyChartPoints.Clear();
@@ -519,9 +519,9 @@ namespace ElnoBex.Worker.Cycle
 
             // With no steps the Y axis gets a 50-degree margin above preheat so the chart is not
             // flat. With steps the margin is 2.
-            int multiplyVal = PalierData.Count > 0 ? 2 : 50;
-            max += multiplyVal; // Marge 
-            foreach (var sonde in array)
+            int margin = PalierData.Count > 0 ? 2 : 50;
+            max += margin; // Marge 
+            foreach (var sonde in enabledSondes)
             {
                 if (sonde.MaxTemp > max)
                     max = sonde.MaxTemp;
@@ -851,18 +851,18 @@ namespace ElnoBex.Worker.Cycle
             infos.Children.Add(fanTitle);
             infos.Children.Add(fan);
 
-            #region cycles
-            StackPanel cycles = new StackPanel()
+            #region probe legend
+            StackPanel legend = new StackPanel()
             {
                 Orientation = Orientation.Horizontal,
                 HorizontalAlignment = HorizontalAlignment.Right,
                 VerticalAlignment = VerticalAlignment.Center,
                 Margin = new Thickness(30, 10, 30, 10),
             };
-            cycles.SetValue(Grid.RowProperty, 1);
-            cycles.SetValue(Grid.RowSpanProperty, 1);
-            cycles.SetValue(Grid.ColumnProperty, 0);
-            cycles.SetValue(Grid.ColumnSpanProperty, 1);
+            legend.SetValue(Grid.RowProperty, 1);
+            legend.SetValue(Grid.RowSpanProperty, 1);
+            legend.SetValue(Grid.ColumnProperty, 0);
+            legend.SetValue(Grid.ColumnSpanProperty, 1);
 
             foreach (var sonde in Sondes.Where(s => s.Enable))
             {
@@ -898,7 +898,7 @@ namespace ElnoBex.Worker.Cycle
                     Margin = new Thickness(5),
                 });
 
-                cycles.Children.Add(s);
+                legend.Children.Add(s);
             }
 
             #endregion
@@ -912,7 +912,7 @@ namespace ElnoBex.Worker.Cycle
             content.Children.Add(name);
             content.Children.Add(date);
             content.Children.Add(infos);
-            content.Children.Add(cycles);
+            content.Children.Add(legend);
             content.Children.Add(chart);
             border.Child = content;
 
@@ -935,12 +935,12 @@ namespace ElnoBex.Worker.Cycle
         {
             // Rendering at twice the size and 192 DPI keeps the logical size while doubling pixel
             // density for print. Example: 1000×700 gives a 2000×1400 bitmap.
-            int renderMuliplier = 2;
+            int renderMultiplier = 2;
             // Create the renderer and render the content.
-            RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)(size.Width*renderMuliplier),
-                                                                    (int)(size.Height*renderMuliplier),
-                                                                    96 * renderMuliplier,
-                                                                    96 * renderMuliplier,
+            RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)(size.Width*renderMultiplier),
+                                                                    (int)(size.Height*renderMultiplier),
+                                                                    96 * renderMultiplier,
+                                                                    96 * renderMultiplier,
                                                                     PixelFormats.Pbgra32);
             DrawingVisual visual = new DrawingVisual();
             using (DrawingContext drawingContext = visual.RenderOpen())
@@ -1065,19 +1065,19 @@ namespace ElnoBex.Worker.Cycle
             ALRENEX_CYCLE_INFO? CycleInfo = null;
             ALRENEX_CYCLE_INFO? CycleInfoSave = null;
 
-            ALRENEX_STATUS_INFO? e;
+            ALRENEX_STATUS_INFO? status;
             AlrenexSerial.SelectMode mode = null;
             bool eot = false;
             bool serieUSB = false;
 
             // The reference probe is found by flag. With none flagged, FirstOrDefault gives 0.
-            int referalProbe = Sondes.Where(s => s.IsReference).Select(s => s.SondeNumber).FirstOrDefault();
+            int referenceProbe = Sondes.Where(s => s.IsReference).Select(s => s.SondeNumber).FirstOrDefault();
             Sonde[] sondeToLog = Sondes.Where(s => s.Enable).ToArray();
 
             Vstatus.SetVisibility(VStatus.VSTATUS.PLAYING);
 
             if (_serial == null || !_serial.Open())
-                return StepError(Conf.Lang_Error_Diconnected);
+                return StepError(Conf.Lang_Error_Disconnected);
 
             if ((Model = _serial.GetModelVersion()) == null)
                 return StepError(Conf.Lang_Error_OvenParameter);
@@ -1088,15 +1088,15 @@ namespace ElnoBex.Worker.Cycle
                 if (PalierData.Count > 10 || PalierData.Count < 1)
                     return StepError(Conf.Lang_Error_Step);
 
-                if ((tmp = _serial.GetSondeTemp(referalProbe)) == null || tmp <= 0)
+                if ((tmp = _serial.GetSondeTemp(referenceProbe)) == null || tmp <= 0)
                     return StepError(Conf.Lang_Error_Probes_Reference);
 
-                if ((tmp = _serial.GetReferalProbe()) == null)
+                if ((tmp = _serial.GetReferenceProbe()) == null)
                     return StepError(Conf.Lang_Error_OvenParameter);
 
                 // Only probes 0 and 1 can be set as the oven's reference.
-                if (tmp != referalProbe && referalProbe <= 1 && referalProbe >= 0) // Update referal
-                    _serial.SetReferalProbe(referalProbe);
+                if (tmp != referenceProbe && referenceProbe <= 1 && referenceProbe >= 0) // Update reference
+                    _serial.SetReferenceProbe(referenceProbe);
 
                 // Each oven parameter is read first and written only when it differs. A failed
                 // read aborts the run before the cycle starts.
@@ -1131,7 +1131,7 @@ namespace ElnoBex.Worker.Cycle
                 if (PalierData.Count != 2 )
                     return StepError(Conf.Lang_Error_Step);
 
-                if (referalProbe != 0)
+                if (referenceProbe != 0)
                     return StepError(Conf.Lang_Error_Probes_Reference_NotSupported);
 
                 if ((tmp = _serial.GetSelectedProgram()) == null)
@@ -1195,7 +1195,7 @@ namespace ElnoBex.Worker.Cycle
                 while (!token.IsCancellationRequested && !_recordCycle)
                 {
                     if (_serial == null || !_serial.IsOpen())
-                        return StepError(Conf.Lang_Error_Diconnected);
+                        return StepError(Conf.Lang_Error_Disconnected);
 
                     foreach (var sonde in sondeToLog)
                     {
@@ -1204,7 +1204,7 @@ namespace ElnoBex.Worker.Cycle
                     }
 
                     // Determine reference probe with the good sonde
-                    if ((tmp = _serial.GetReferalProbe()) != null && tmp != referalProbe && tmp <= 1 && tmp >= 0)
+                    if ((tmp = _serial.GetReferenceProbe()) != null && tmp != referenceProbe && tmp <= 1 && tmp >= 0)
                     {
                         var sonde = Sondes.Where(s => s.SondeNumber == tmp).FirstOrDefault();
                         if (sonde != null)
@@ -1212,8 +1212,8 @@ namespace ElnoBex.Worker.Cycle
                             // update for UI 
                             foreach (var s in Sondes) { s.IsReference = false; }
                             sonde.IsReference = true;
-                            // Save referal
-                            referalProbe = sonde.SondeNumber;
+                            // Save reference
+                            referenceProbe = sonde.SondeNumber;
 
                             if (!sonde.Enable)
                             {
@@ -1223,14 +1223,14 @@ namespace ElnoBex.Worker.Cycle
                         }
                     }
 
-                    if ((e = _serial.GetStatusInfo()) == null)
+                    if ((status = _serial.GetStatusInfo()) == null)
                         return StepError(Conf.Lang_Error_StatusInfo);
 
                     // While the oven reports an error flag, only the status text is updated and
                     // the wait continues.
-                    if (_serial.AlrenexStatusInfoAsError(e))
+                    if (_serial.AlrenexStatusInfoAsError(status))
                     {
-                        Vstatus.SetStatus(_StatusInfo(e));
+                        Vstatus.SetStatus(_StatusInfo(status));
                         Vstatus.SetVisibility(VStatus.VSTATUS.PLAYING);
                     }
                     else
@@ -1299,7 +1299,7 @@ namespace ElnoBex.Worker.Cycle
                         }
 
                         // Determine reference probe with the good sonde
-                        if ((tmp = _serial.GetReferalProbe()) != null && tmp != referalProbe && tmp <= 1 && tmp >= 0)
+                        if ((tmp = _serial.GetReferenceProbe()) != null && tmp != referenceProbe && tmp <= 1 && tmp >= 0)
                         {
                             var sonde = Sondes.Where(s => s.SondeNumber == tmp).FirstOrDefault();
                             if (sonde != null)
@@ -1307,8 +1307,8 @@ namespace ElnoBex.Worker.Cycle
                                 // update for UI 
                                 foreach (var s in Sondes) { s.IsReference = false; }
                                 sonde.IsReference = true;
-                                // Save referal
-                                referalProbe = sonde.SondeNumber;
+                                // Save reference
+                                referenceProbe = sonde.SondeNumber;
 
                                 if (!sonde.Enable)
                                 {
@@ -1319,12 +1319,12 @@ namespace ElnoBex.Worker.Cycle
                         }
 
                         //Check status
-                        if ((e = _serial.GetStatusInfo()) == null)
+                        if ((status = _serial.GetStatusInfo()) == null)
                             return StepError(Conf.Lang_Error_StatusInfo);
 
-                        if (_serial.AlrenexStatusInfoAsError(e))
+                        if (_serial.AlrenexStatusInfoAsError(status))
                         {
-                            Vstatus.SetStatus(_StatusInfo(e));
+                            Vstatus.SetStatus(_StatusInfo(status));
                             _recordCycle = false;
                             break; // To stop command
                         }
@@ -1428,13 +1428,13 @@ namespace ElnoBex.Worker.Cycle
             // Each set flag is prepended, so the text lists flags in reverse enum order. The
             // leading separator is trimmed at the end, and an empty result is possible when only
             // the running flag is set.
-            foreach (ALRENEX_STATUS_INFO alrenex in Enum.GetValues(typeof(ALRENEX_STATUS_INFO)))
+            foreach (ALRENEX_STATUS_INFO flag in Enum.GetValues(typeof(ALRENEX_STATUS_INFO)))
             {
                 // A zero-valued member, if the enum has one, would match every status here. It is
                 // harmlessly ignored because no case handles it.
-                if ((status & alrenex) == alrenex)
+                if ((status & flag) == flag)
                 {
-                    switch (alrenex)
+                    switch (flag)
                     {
                         case ALRENEX_STATUS_INFO.CYCLE_IS_RUNNING:
                             continue;                     // continue = ne pas envoyée pour clarté

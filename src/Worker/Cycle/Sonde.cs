@@ -50,7 +50,7 @@ namespace ElnoBex.Worker.Cycle
         public int SondeNumber { get; set; }
 
         [JsonIgnore]
-        public System.Windows.Media.SolidColorBrush Color { get { return Config.Conf.GetProbleColor(SondeNumber); } }
+        public System.Windows.Media.SolidColorBrush Color { get { return Config.Conf.GetProbeColor(SondeNumber); } }
 
         #endregion
 
@@ -237,14 +237,14 @@ namespace ElnoBex.Worker.Cycle
         public string GetCsv(string separator = ";")
         {
             StringBuilder res = new StringBuilder(string.Empty);
-            string sn = Environment.NewLine;
+            string nl = Environment.NewLine;
             if (Data.Count > 0)
             {
-                res.Append(Name + sn);
-                res.Append(Config.Conf.Lang_Generic_Seconds + separator+Config.Conf.Lang_Generic_CurrentTemp + sn);
+                res.Append(Name + nl);
+                res.Append(Config.Conf.Lang_Generic_Seconds + separator+Config.Conf.Lang_Generic_CurrentTemp + nl);
                 foreach (var o in Data)
                 {
-                    res.Append(o.X.ToString() + separator + Config.Conf.CurrentTemp(o.Y).ToString() + sn);
+                    res.Append(o.X.ToString() + separator + Config.Conf.CurrentTemp(o.Y).ToString() + nl);
                 }
             }
             return res.ToString(); ;
