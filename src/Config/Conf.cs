@@ -1272,7 +1272,7 @@ namespace ElnoBex.Config
                     return value;
                 case "fahrenheit":
                     // Example: 183 °C becomes 183 × 1.8 + 32 = 361.4 °F.
-                    return value * 1.8000000 + 32.0;
+                    return value * 1.8 + 32.0;
                 case "kelvin":
                     // Example: 0 °C becomes 273.15 K.
                     return value + 273.15;
@@ -1558,7 +1558,7 @@ namespace ElnoBex.Config
         /// </summary>
         public static bool Kelvin
         {
-            get => Convert.ToBoolean(GetValue("temp").ToLower() == "kelvin");
+            get => GetValue("temp").ToLower() == "kelvin";
             // Assigning false only refreshes the notices and does not change the stored unit. A
             // unit changes only when one of the three properties is set to true.
             set
@@ -1579,7 +1579,7 @@ namespace ElnoBex.Config
         /// </summary>
         public static bool Fahrenheit
         {
-            get => Convert.ToBoolean(GetValue("temp").ToLower() == "fahrenheit");
+            get => GetValue("temp").ToLower() == "fahrenheit";
             set
             {
                 if (value)
@@ -1596,7 +1596,7 @@ namespace ElnoBex.Config
         /// </summary>
         public static bool Celsius
         {
-            get => Convert.ToBoolean(GetValue("temp").ToLower() == "celsius");
+            get => GetValue("temp").ToLower() == "celsius";
             set
             {
                 if (value)

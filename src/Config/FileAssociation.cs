@@ -8,7 +8,8 @@ namespace ElnoBex.Config
     public class FileAssociation
     {
         /// <summary>
-        /// Unused here; the calls below pass the same values as literals (134217728 and 4096).
+        /// SHChangeNotify event and flag: file associations changed, and wait until they are
+        /// handled.
         /// </summary>
         private const int SHCNE_ASSOCCHANGED = 0x8000000;
         private const int SHCNF_FLUSH = 0x1000;
@@ -29,7 +30,7 @@ namespace ElnoBex.Config
             {
                 Registry.LocalMachine.DeleteSubKeyTree("Software\\Classes\\" + Extension, false);
                 Registry.LocalMachine.DeleteSubKeyTree("Software\\Classes\\" + ProgId, false);
-                FileAssociation.SHChangeNotify(134217728, 4096, IntPtr.Zero, IntPtr.Zero);
+                SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_FLUSH, IntPtr.Zero, IntPtr.Zero);
             }
             catch (Exception)
             {
@@ -46,10 +47,10 @@ namespace ElnoBex.Config
             try
             {
                 // Non-short-circuit OR makes all three writes run even after one returns true.
-                doChanges = (doChanges | FileAssociation.SetKeyDefaultValue("Software\\Classes\\" + FileAssociation.Extension, FileAssociation.ProgId) | FileAssociation.SetKeyDefaultValue("Software\\Classes\\" + FileAssociation.ProgId, FileAssociation.FileTypeDescription)) | FileAssociation.SetKeyDefaultValue("Software\\Classes\\" + FileAssociation.ProgId + "\\shell\\open\\command", "\"" + Assembly.GetExecutingAssembly().Location + "\" \"%1\"");
+                doChanges = SetKeyDefaultValue("Software\\Classes\\" + Extension, ProgId) | SetKeyDefaultValue("Software\\Classes\\" + ProgId, FileTypeDescription) | SetKeyDefaultValue("Software\\Classes\\" + ProgId + "\\shell\\open\\command", "\"" + Assembly.GetExecutingAssembly().Location + "\" \"%1\"");
                 if (doChanges)
                 {
-                    FileAssociation.SHChangeNotify(134217728, 4096, IntPtr.Zero, IntPtr.Zero);
+                    SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_FLUSH, IntPtr.Zero, IntPtr.Zero);
                 }
             }
             catch (Exception)

@@ -203,7 +203,7 @@ namespace ElnoBex.Serial
 			var pilotedModeByte = Convert.ToByte(pilotedMode);
 			// The oven takes the step count minus one, e.g. 5 steps is sent as 4. Convert.ToByte
 			// throws OverflowException if the result is outside 0..255, so 0 steps throws.
-			var numberOfStepByte = Convert.ToByte(numberOfStep = numberOfStep - 1);
+			var numberOfStepByte = Convert.ToByte(numberOfStep - 1);
 
 			byte[] ba = _Send(ALRENEX_FUNCTION.FT_SET_SELECTMODE_VAL, false, true, new[] { pilotedModeByte, numberOfStepByte });
 
@@ -288,7 +288,7 @@ namespace ElnoBex.Serial
 
 			if ( ba == null || ba.Length == 0 ) return null;
 
-			return ba[0] == 6;
+			return ba[0] == (byte) ALRENEX_ACK.ACK;
 		}
 
 		public int? GetExternalProbeAdjust()
@@ -738,9 +738,9 @@ namespace ElnoBex.Serial
 			if ( value == null ) return null;
 
 			switch ( value.Length ) {
-			case 1:  return (Int32)  value[0];
-			case 2:  return (Int32)  BitConverter.ToInt16(value, 0);
-			case 4:  return (Int32)  BitConverter.ToInt32(value, 0);
+			case 1:  return value[0];
+			case 2:  return BitConverter.ToInt16(value, 0);
+			case 4:  return BitConverter.ToInt32(value, 0);
 			case 8:  return Convert.ToInt32(BitConverter.ToInt64(value, 0));
 			default: return null;
 			}

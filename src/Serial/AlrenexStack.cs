@@ -56,7 +56,7 @@ namespace ElnoBex.Serial
             }
 
             List<byte> buffer = new List<byte>();
-            buffer.Add(0x1B);                               //STX
+            buffer.Add((byte)ALRENEX_OWNER.PC);             //STX
             buffer.Add((byte)function);                     //Function Code
 
             if (parameters == null || parameters.Length == 0)
@@ -143,7 +143,7 @@ namespace ElnoBex.Serial
                         Conf.SerialDebugAppendLine("recv : {0}", (ALRENEX_ACK)_read_data[0]);
                     }
                 }
-                else if ((byte)_serial.ReadByte() == (byte)0x03) //STX
+                else if ((byte)_serial.ReadByte() == (byte)ALRENEX_OWNER.ALRENEX) //STX
                 {
                     _function = (ALRENEX_FUNCTION)(byte)_serial.ReadByte();
                     // The size byte caps the payload at 255. Any missing byte ends in the timeout
@@ -169,7 +169,7 @@ namespace ElnoBex.Serial
                 {
                     if (IsValid())
                     {
-                        _serial.Write(new byte[] { 0x06 }, 0, 1);  //ACK
+                        _serial.Write(new byte[] { (byte)ALRENEX_ACK.ACK }, 0, 1);
 
                         if (Conf.SerialDebug)
                         {
@@ -178,7 +178,7 @@ namespace ElnoBex.Serial
                     }
                     else
                     {
-                        _serial.Write(new byte[] { 0x15 }, 0, 1);  //NACK
+                        _serial.Write(new byte[] { (byte)ALRENEX_ACK.NACK }, 0, 1);
 
                         if (Conf.SerialDebug)
                         {
@@ -206,11 +206,11 @@ namespace ElnoBex.Serial
 
         public bool IsValid()
         {
-            // In ack mode, a non-empty buffer is judged only by whether its first byte is 0x06. An
+            // In ack mode, a non-empty buffer is judged only by whether its first byte is ACK. An
             // empty buffer falls through to the checksum comparison.
             if (_recv_ack && _read_data.Count() > 0)
             {
-                return _read_data[0] == 0x06;   //ACK
+                return _read_data[0] == (byte)ALRENEX_ACK.ACK;
             }
 
             return _checksum == Checksum();

@@ -32,7 +32,7 @@ namespace ElnoBex.Visual.Dialog
             // The automatic entry is always index 0 and tagged -1.
             input.Items.Add(new ComboBoxItem()
             {
-                Tag = (int)-1,
+                Tag = -1,
                 Content = Config.Conf.Lang_Generic_Auto
             });
 
@@ -58,7 +58,7 @@ namespace ElnoBex.Visual.Dialog
             {
                 item = new ComboBoxItem()
                 {
-                    Tag = (int)i,
+                    Tag = i,
                     Content = String.Format("COM{0}", i)
                 };
 
