@@ -11,7 +11,6 @@ namespace ElnoBex.Visual
     using LiveCharts.Wpf;
     using LiveCharts.Wpf.Charts.Base;
     using ElnoBex.Worker.Cycle;
-    using Int32 = System.Int32;
 
     /// <summary>
     /// Wrapper for a LiveChart of Cycle

@@ -127,7 +127,7 @@ namespace ElnoBex.Visual
             SaveLastLocation();
             SetFullScreen();
 
-            // Make fist check
+            // Make first check
             ContentRendered += ContentRenderedEvent;
         }
 
@@ -218,7 +218,7 @@ namespace ElnoBex.Visual
         }
 
         //
-        // Save laste position and size of main Window
+        // Save last position and size of main Window
         //
 
         double _lastHeight = 0;

@@ -64,10 +64,10 @@ namespace ElnoBex.Worker.Cycle
             _max_same_temp = 5;
             _enable = enable;
             SondeNumber = sondeNumber;
-                Name = name;
-                Data = new GearedValues<ObservablePoint>();
+            Name = name;
+            Data = new GearedValues<ObservablePoint>();
             Chart = new GearedValues<ObservablePoint>();
-                ClearChart();
+            ClearChart();
         }
         #endregion
 
@@ -80,12 +80,10 @@ namespace ElnoBex.Worker.Cycle
         /// </summary>
         public bool Read(Serial.AlrenexSerial serial)
         {
-            double? temp;
-            double tp = 0;
-            temp = serial.GetSondeTemp(SondeNumber);
+            double? temp = serial.GetSondeTemp(SondeNumber);
             if (temp == null) return false;
 
-            tp = (double)temp;
+            double tp = temp.Value;
             if (tp > _lastTemp)
             {
                 IsHot = true;
@@ -124,12 +122,10 @@ namespace ElnoBex.Worker.Cycle
         /// </summary>
         public bool Write(Serial.AlrenexSerial serial, double time, bool forcewrite)
         {
-            double? temp;
-            double tp = 0;
-            temp = serial.GetSondeTemp(SondeNumber);
+            double? temp = serial.GetSondeTemp(SondeNumber);
             if (temp == null) return false;
 
-            tp = (double)temp;
+            double tp = temp.Value;
             if (tp > MaxTemp) MaxTemp = tp;
             if (tp < MinTemp) MinTemp = tp;
 
@@ -152,9 +148,8 @@ namespace ElnoBex.Worker.Cycle
                 _same_temp = 0;
             }
 
-            // Same as (forcewrite || tp != _lastTemp): a point is stored only when the value
-            // changes, unless the caller forces it.
-            if ((!forcewrite && (tp < _lastTemp || tp > _lastTemp)) || forcewrite)
+            // A point is stored only when the value changes, unless the caller forces it.
+            if (forcewrite || tp < _lastTemp || tp > _lastTemp)
             {
 
                 // When the previous sample was not itself written, the last unwritten point
@@ -195,8 +190,6 @@ namespace ElnoBex.Worker.Cycle
             }
         }
         #endregion
-
-        #region ToFix
 
 
         /// <summary>
@@ -247,14 +240,12 @@ namespace ElnoBex.Worker.Cycle
                     res.Append(o.X.ToString() + separator + Config.Conf.CurrentTemp(o.Y).ToString() + nl);
                 }
             }
-            return res.ToString(); ;
+            return res.ToString();
         }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
-
-        #endregion
     }
 }
